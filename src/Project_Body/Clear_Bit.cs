@@ -1,0 +1,37 @@
+using System;
+using System.Xml;
+using System.Windows.Forms;
+using System.ComponentModel;
+
+namespace PPLC_Designer.Project_Body
+{
+	/// <summary>
+	/// Macro code 6 clears one controller bit to 0. LongParam1 holds the bit address, entered and
+	/// shown in octal.
+	/// </summary>
+	public class Clear_Bit : TParamMacros_Panel
+	{   
+		public Clear_Bit(PropertyGrid pg) : base(pg)
+		{
+            Makros = 6;
+		}
+		public Clear_Bit(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
+		{
+
+		}
+
+        [Category("Тип")]
+        [Description("При нажатии кнопки бит по указанному адресу устанавливается в 0")]
+		public override string Тип_Макроса    {get{return MacrosNames[Makros];}}
+
+
+        [Category("Контроллер")]
+        [Description("Адрес в контроллере, по которому выключается бит(восьмиричный)")]
+		public string Адрес
+		{
+			get{return Convert.ToString(LongParam1,8);}
+			// Text that is not octal makes Convert throw, and LongParam1 keeps its old value.
+			set{LongParam1 = Convert.ToUInt32(value,8);}
+		}
+	}
+}
