@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 namespace PPLC_Designer
 {
 	public class DummyOutputWindow : DockContent
@@ -66,12 +66,12 @@ namespace PPLC_Designer
 			this.ClientSize = new System.Drawing.Size(307, 394);
 			this.Controls.Add(this.textBox1);
 			this.Controls.Add(this.comboBox);
-			this.DockableAreas = ((WeifenLuo.WinFormsUI.DockAreas)((((WeifenLuo.WinFormsUI.DockAreas.Float | WeifenLuo.WinFormsUI.DockAreas.DockLeft) | WeifenLuo.WinFormsUI.DockAreas.DockRight) | WeifenLuo.WinFormsUI.DockAreas.DockTop) | WeifenLuo.WinFormsUI.DockAreas.DockBottom));
+			this.DockAreas = ((WeifenLuo.WinFormsUI.Docking.DockAreas)((((WeifenLuo.WinFormsUI.Docking.DockAreas.Float | WeifenLuo.WinFormsUI.Docking.DockAreas.DockLeft) | WeifenLuo.WinFormsUI.Docking.DockAreas.DockRight) | WeifenLuo.WinFormsUI.Docking.DockAreas.DockTop) | WeifenLuo.WinFormsUI.Docking.DockAreas.DockBottom));
 			this.HideOnClose = true;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "DummyOutputWindow";
 			this.Padding = new System.Windows.Forms.Padding(0, 3, 0, 3);
-			this.ShowHint = WeifenLuo.WinFormsUI.DockState.DockBottomAutoHide;
+			this.ShowHint = WeifenLuo.WinFormsUI.Docking.DockState.DockBottomAutoHide;
 			this.Text = "Сообщения";
 			this.ResumeLayout(false);
 			this.PerformLayout();

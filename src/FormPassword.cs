@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace PPLC_Designer {
     /// <summary>
     /// Dockable editor for the project's password list; grid rows map one-to-one by index to
     /// Password_List.PasswordList, so every add and delete must keep both in the same order.
     /// </summary>
-    public class FormPassword : WeifenLuo.WinFormsUI.DockContent {
+    public class FormPassword : WeifenLuo.WinFormsUI.Docking.DockContent {
 
         private const Int32 MAX_COUNT_PASSWORD = 8;    // Максимальное кол-во паролей (для редактирования).
         private const Int32 MIN_COUNT_PASSWORD = 1;    // Минимальное кол-во паролей (для удаления).
@@ -85,7 +85,10 @@ namespace PPLC_Designer {
         private void dataGridView1_UserAddedRow(object sender, DataGridViewRowEventArgs e)
         {
             // A fresh entry is appended to match the grid's new last row, keeping indexes aligned.
-            Password_List.PasswordList.Add(new Project_Body.TPasswords()); // Добавить "пустую" строку.
+            // Mono raises this event when the new row is entered, before the grid holds a row for
+            // it; that row's entry is made by CellEndEdit.
+            if (Password_List.PasswordList.Count < dataGridView1.Rows.Count - 1)
+                Password_List.PasswordList.Add(new Project_Body.TPasswords()); // Добавить "пустую" строку.
             dataGridView1.AllowUserToDeleteRows = true; // Разрешить удаление строки .
             //=== Запрет на добавление строки.
             if(Password_List.PasswordList.Count == MAX_COUNT_PASSWORD){
@@ -137,6 +140,9 @@ namespace PPLC_Designer {
             if( dataGridView1.CurrentRow != null )
             {
                 int i = dataGridView1.CurrentRow.Index;
+                while (Password_List.PasswordList.Count <= i)
+                    Password_List.PasswordList.Add(new Project_Body.TPasswords());
+                label_PassCount.Text = Password_List.PasswordList.Count.ToString();
                 Project_Body.TPasswords Item = (Project_Body.TPasswords)Password_List.PasswordList[i];
                 Item.Password = Convert.ToString( dataGridView1.Rows[i].Cells[1].Value ); // Password
                 // Cleared first because the bits below are only ORed in; otherwise unchecked boxes

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.IO;
 using PPLC_Designer.Project_Body;
-using WeifenLuo.WinFormsUI;
+using WeifenLuo.WinFormsUI.Docking;
 
 namespace PPLC_Designer
 {
@@ -13,7 +13,7 @@ namespace PPLC_Designer
 	/// (indexes 0, 1, 2), so Nodes[0].Nodes[2] is always the pages branch; each page node's Index
 	/// must match its position in ProjectXml.Pages.
 	/// </summary>
-	public class PPLC_SolutionExplorer : WeifenLuo.WinFormsUI.DockContent
+	public class PPLC_SolutionExplorer : WeifenLuo.WinFormsUI.Docking.DockContent
 	{
 		public TreeView treeViewExplor;
 		private System.Windows.Forms.ImageList imageList1;
@@ -354,15 +354,15 @@ namespace PPLC_Designer
 			this.ContextMenuStrip = this.ctMenuStripExplor;
 			this.Controls.Add(this.treeViewExplor);
 			this.Controls.Add(this.button1);
-			this.DockableAreas = ((WeifenLuo.WinFormsUI.DockAreas)(((((WeifenLuo.WinFormsUI.DockAreas.Float | WeifenLuo.WinFormsUI.DockAreas.DockLeft)
-				| WeifenLuo.WinFormsUI.DockAreas.DockRight)
-				| WeifenLuo.WinFormsUI.DockAreas.DockTop)
-				| WeifenLuo.WinFormsUI.DockAreas.DockBottom)));
+			this.DockAreas = ((WeifenLuo.WinFormsUI.Docking.DockAreas)(((((WeifenLuo.WinFormsUI.Docking.DockAreas.Float | WeifenLuo.WinFormsUI.Docking.DockAreas.DockLeft)
+				| WeifenLuo.WinFormsUI.Docking.DockAreas.DockRight)
+				| WeifenLuo.WinFormsUI.Docking.DockAreas.DockTop)
+				| WeifenLuo.WinFormsUI.Docking.DockAreas.DockBottom)));
 			this.HideOnClose = true;
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
 			this.Name = "PPLC_SolutionExplorer";
 			this.Padding = new System.Windows.Forms.Padding(0, 24, 0, 1);
-			this.ShowHint = WeifenLuo.WinFormsUI.DockState.DockRight;
+			this.ShowHint = WeifenLuo.WinFormsUI.Docking.DockState.DockRight;
 			this.TabText = "Менеджер проекта";
 			this.Text = "Project Explorer - PPLC 01";
 			this.ctMenuStripExplor.ResumeLayout(false);
@@ -920,7 +920,7 @@ namespace PPLC_Designer
 
 		private void button1_Click(object sender, System.EventArgs e)
 		{
-
+			SaveChanges();
 		}
 
 

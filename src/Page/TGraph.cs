@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using MyXMLNameSpace;
 using System.ComponentModel;
 using PPLC_Designer.Project_Body;
 using System.Drawing;
@@ -75,6 +74,9 @@ namespace PPLC_Designer.Page
             Адрес = "4000";
             Graph.Width = 40;
             Graph.Height = 30;
+            // A new trend starts at the size set above, its axes already in the dots.
+            cSize = new Size(Graph.Width, Graph.Height);
+            PutGraph();
             Graph.Period = 5;
             Тип_Данных = TGraph.DataType.Float;
             Зона_Flash = 0;

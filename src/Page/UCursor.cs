@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
+using System.ComponentModel;
 using PPLC_Designer.Project_Body;
 
 namespace PPLC_Designer.Page

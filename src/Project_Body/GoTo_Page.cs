@@ -1,6 +1,7 @@
 using System.Xml;
 using System.Windows.Forms;
 using System.ComponentModel;
+using PPLC_Designer.ProjectProperty;
 
 namespace PPLC_Designer.Project_Body
 {

@@ -880,6 +880,7 @@ namespace PPLC_Designer.Project_Body
     PPLC_Buttons = (PPLC_Button)KeyCode;
     TreeNode nKeyMacros = node.Nodes.Add("Button"+node.Nodes.Count.ToString(),
                         "Кнопка "+KeyNames[KeyIndex], 16, 16);
+    this.node = nKeyMacros;
     ToNextName("Macroses");
         
         int CntMacros = Convert.ToByte(xmlIn.GetAttribute("Count"));

@@ -1,0 +1,30 @@
+using System.IO;
+using Xunit;
+using PPLC_Designer.Project_Body;
+
+namespace PPLC_Designer.Tests
+{
+	public class ProjectTests
+	{
+		[Fact]
+		public void NewProjectSavedAndOpenedHasTheSamePages()
+		{
+			using (Designer d = new Designer())
+			{
+				Assert.NotNull(d.Document("Пароли"));
+				Assert.NotNull(d.Document("Аварии"));
+				Assert.NotNull(d.Document("Страница 1"));
+				d.Tree.SelectedNode = d.PagesNode;
+				d.SlExp.ToolStripMenuItemAdd_Pg_Click(null, null);
+				string file = Path.Combine(d.Dir, "p.pls");
+				Assert.True(d.Form.SaveProject(file));
+
+				d.Form.OpenProject(file);
+				Assert.Equal(new[] { "Страница 1", "Страница 2" }, d.Project.GetPagesNameArrayOK());
+				Assert.Equal("Страница 2", d.PagesNode.Nodes[1].Text);
+				Assert.NotNull(d.Document("Страница 2"));
+				Assert.Equal("p.pls", d.Tree.Nodes[0].Text);
+			}
+		}
+	}
+}
