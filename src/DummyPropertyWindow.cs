@@ -14,6 +14,7 @@ namespace PPLC_Designer
 		{
 			propertyGrid = new PropertyGrid();
 			propertyGrid.Dock = DockStyle.Fill;
+			propertyGrid.SelectedObjectsChanged += delegate { Text = "Свойства"; };
 			Controls.Add(propertyGrid);
 			HideOnClose = true;
 			ShowHint = DockState.DockRight;
@@ -27,8 +28,8 @@ namespace PPLC_Designer
 
 		public void PropertySet(string Text, object aobject)
 		{
-			this.Text = Text;
 			PropertySet(aobject);
+			this.Text = Text;
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace PPLC_Designer {
             Row.Cells[0].Value = Row.Index + 1; // #
             Row.Cells[1].Value = Convert.ToString(Item.Adres, 8); // Адрес (восьмиричный)
             Row.Cells[2].Value = Item.NomBit.ToString();
-            Row.Cells[3].Value = Item.FallingEdge.ToString();
+            Row.Cells[3].Value = Item.FallingEdge == 1;
             Row.Cells[4].Value = Item.Text;
         }
 
@@ -49,7 +49,7 @@ namespace PPLC_Designer {
             if (Alarm_List.AlarmList.Count == TAlarmList_View.MAX_LIGHT_CNT_ALARM)
                 dataGridView1.AllowUserToAddRows = false;
             if (dataGridView1.CurrentRow != null)
-                dataGridView1.CurrentRow.Cells[0].Value = Alarm_List.AlarmList.Count; // #
+                dataGridView1.CurrentRow.Cells[0].Value = dataGridView1.CurrentRow.Index + 1; // #
             label_AlarmCount.Text = Alarm_List.AlarmList.Count.ToString();
             SlExp.Modified();
         }
@@ -70,20 +70,28 @@ namespace PPLC_Designer {
         }
 
         /// <summary>
-        /// Writes the edited row back; a value that does not parse is replaced by the stored one.
+        /// Writes the edited row back; a value that does not parse keeps the stored one.
         /// </summary>
         private void dataGridView1_CellEndEdit(object sender, DataGridViewCellEventArgs e)
         {
+            DataGridViewRow Row = dataGridView1.Rows[e.RowIndex];
+            // Mono ends the first edit of the new row before the row holds the value: it is
+            // written once the grid has made the row.
+            if (Row.IsNewRow)
+            {
+                BeginInvoke(new MethodInvoker(delegate {
+                    if (e.RowIndex < dataGridView1.Rows.Count && !dataGridView1.Rows[e.RowIndex].IsNewRow)
+                        dataGridView1_CellEndEdit(sender, e);
+                }));
+                return;
+            }
             while (Alarm_List.AlarmList.Count <= e.RowIndex)
                 Alarm_List.AddAlarm(0, 0, 0, "");
             label_AlarmCount.Text = Alarm_List.AlarmList.Count.ToString();
-            DataGridViewRow Row = dataGridView1.Rows[e.RowIndex];
             TAlarm Item = (TAlarm)Alarm_List.AlarmList[e.RowIndex];
-            try
-            {
-                Item.Adres = Convert.ToUInt32(Convert.ToString(Row.Cells[1].Value), 8);
-                Item.NomBit = Convert.ToByte(Row.Cells[2].Value);
-            }
+            try { Item.Adres = Convert.ToUInt32(Convert.ToString(Row.Cells[1].Value), 8); }
+            catch (Exception) { }
+            try { Item.NomBit = Convert.ToByte(Row.Cells[2].Value); }
             catch (Exception) { }
             Item.FallingEdge = Convert.ToByte(Row.Cells[3].Value);
             // The panel keeps MAX_LIGHT_STR_ALARM bytes of code page 1251.
@@ -111,9 +119,6 @@ namespace PPLC_Designer {
             this.dataGridView1.Columns.Add("ColumnAdres", "Адрес (8)");
             this.dataGridView1.Columns.Add("ColumnBit", "Бит");
             ColumnEdge.HeaderText = "Задний фронт";
-            ColumnEdge.TrueValue = "1";
-            ColumnEdge.FalseValue = "0";
-            ColumnEdge.IndeterminateValue = "0";
             this.dataGridView1.Columns.Add(ColumnEdge);
             this.dataGridView1.Columns.Add("ColumnText", "Текст");
             this.dataGridView1.Columns[0].ReadOnly = true;

@@ -59,13 +59,13 @@ namespace PPLC_Designer {
                 Row.Cells[0].Value = Idx + 1; // #
                 Row.Cells[1].Value = Item.Password.ToString(); // Password
                 //=== Чтение маски прав доступа (AccessMask).
-                Row.Cells[8].Value = (Item.Access_mask & 1u); // TIME
-                Row.Cells[7].Value = (Item.Access_mask >> 1) & 1u; // EVENT
-                Row.Cells[6].Value = (Item.Access_mask >> 2) & 1u; // PAGE
-                Row.Cells[5].Value = (Item.Access_mask >> 3) & 1u; // MENU
-                Row.Cells[4].Value = (Item.Access_mask >> 4) & 1u; // CONF
-                Row.Cells[3].Value = (Item.Access_mask >> 5) & 1u; // EXIT
-                Row.Cells[2].Value = (Item.Access_mask >> 15) & 1u; // AlOGI
+                Row.Cells[2].Value = (Item.Access_mask & 1u) != 0; // TIME
+                Row.Cells[3].Value = ((Item.Access_mask >> 1) & 1u) != 0; // EVENT
+                Row.Cells[4].Value = ((Item.Access_mask >> 2) & 1u) != 0; // PAGE
+                Row.Cells[5].Value = ((Item.Access_mask >> 3) & 1u) != 0; // MENU
+                Row.Cells[6].Value = ((Item.Access_mask >> 4) & 1u) != 0; // CONF
+                Row.Cells[7].Value = ((Item.Access_mask >> 5) & 1u) != 0; // EXIT
+                Row.Cells[8].Value = ((Item.Access_mask >> 15) & 1u) != 0; // AlOGI
                 //=== Окончательно прочитали AccessMask.
                 
                 Row.Cells[9].Value = Item.StartPage.ToString(); 
@@ -95,7 +95,7 @@ namespace PPLC_Designer {
                 dataGridView1.AllowUserToAddRows = false;
             }
             //=== Номер новой строки.
-            dataGridView1.CurrentRow.Cells[0].Value = Password_List.PasswordList.Count;
+            dataGridView1.CurrentRow.Cells[0].Value = dataGridView1.CurrentRow.Index + 1;
             //=== Вывод кол-ва введенных паролей.
             label_PassCount.Text = Password_List.PasswordList.Count.ToString();
             SlExp.Modified();
@@ -139,7 +139,17 @@ namespace PPLC_Designer {
             // back.
             if( dataGridView1.CurrentRow != null )
             {
-                int i = dataGridView1.CurrentRow.Index;
+                int i = e != null ? e.RowIndex : dataGridView1.CurrentRow.Index;
+                // Mono ends the first edit of the new row before the row holds the value: it is
+                // written once the grid has made the row.
+                if (dataGridView1.Rows[i].IsNewRow)
+                {
+                    BeginInvoke(new MethodInvoker(delegate {
+                        if (i < dataGridView1.Rows.Count && !dataGridView1.Rows[i].IsNewRow)
+                            dataGridView1_CellEndEdit(sender, e);
+                    }));
+                    return;
+                }
                 while (Password_List.PasswordList.Count <= i)
                     Password_List.PasswordList.Add(new Project_Body.TPasswords());
                 label_PassCount.Text = Password_List.PasswordList.Count.ToString();
@@ -150,13 +160,13 @@ namespace PPLC_Designer {
                 Item.Access_mask = 0; // Обнуляем перед считыванием.
                 // Check cells hold "0" or "1" as TrueValue/FalseValue strings; Convert.ToUInt32 of
                 // an empty cell (null) gives 0.
-                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 8].Value) ; // TIME
-                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 7].Value) << 1 ; // EVENT
-                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 6].Value) << 2 ; // PAGE
+                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 2].Value) ; // TIME
+                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 3].Value) << 1 ; // EVENT
+                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 4].Value) << 2 ; // PAGE
                 Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 5].Value) << 3 ; // MENU
-                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 4].Value) << 4 ; // CONF
-                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 3].Value) << 5 ; // EXIT
-                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 2].Value) << 15; // ALOGI
+                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 6].Value) << 4 ; // CONF
+                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 7].Value) << 5 ; // EXIT
+                Item.Access_mask |= Convert.ToUInt32(dataGridView1.Rows[i].Cells[ 8].Value) << 15; // ALOGI
                 // Page combos offer 0..20, which fits in a byte; Convert.ToByte throws for values
                 // outside 0..255.
                 Item.StartPage = Convert.ToByte(dataGridView1.Rows[i].Cells[9].Value); // Со страницы

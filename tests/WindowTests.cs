@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using Xunit;
@@ -34,15 +35,15 @@ namespace PPLC_Designer.Tests
 
 				DataGridViewRow row = grid.Rows[2];
 				row.Cells[1].Value = "1234";
-				row.Cells[2].Value = "1"; // ALOG_I, bit 15
-				row.Cells[8].Value = "1"; // TIME, bit 0
+				row.Cells[3].Value = "1"; // EVENT, bit 1
+				row.Cells[8].Value = "1"; // ALOG_I, bit 15
 				row.Cells[9].Value = "1";
 				row.Cells[10].Value = "3";
 				grid.CurrentCell = row.Cells[1];
 				form.SaveChanges();
 				TPasswords password = (TPasswords)form.Password_List.PasswordList[2];
 				Assert.Equal("1234", password.Password);
-				Assert.Equal(0x8001u, password.Access_mask);
+				Assert.Equal(0x8002u, password.Access_mask);
 				Assert.Equal(1, password.StartPage);
 				Assert.Equal(3, password.StopPage);
 				Assert.Same(d.Project.Passwords, form.Password_List);
@@ -52,6 +53,13 @@ namespace PPLC_Designer.Tests
 				Assert.Equal(7, form.Password_List.PasswordList.Count);
 				Assert.Same(password, form.Password_List.PasswordList[1]);
 				Assert.True(grid.AllowUserToAddRows);
+
+				string file = Path.Combine(d.Dir, "p.pls");
+				d.Form.SaveProject(file);
+				d.Form.OpenProject(file);
+				grid = (DataGridView)Designer.Field(d.Document("Пароли"), "dataGridView1");
+				Assert.Equal(new object[] { "1234", false, true, true, "1", "3" },
+					new[] { 1, 2, 3, 8, 9, 10 }.Select(c => grid.Rows[1].Cells[c].Value));
 			}
 		}
 
@@ -101,7 +109,7 @@ namespace PPLC_Designer.Tests
 				d.Form.SaveProject(file);
 				d.Form.OpenProject(file);
 				grid = (DataGridView)Designer.Field(d.Document("Аварии"), "dataGridView1");
-				Assert.Equal(new object[] { 1, "4000", "3", "1", "Перегрев" },
+				Assert.Equal(new object[] { 1, "4000", "3", true, "Перегрев" },
 					new[] { grid.Rows[0].Cells[0].Value, grid.Rows[0].Cells[1].Value, grid.Rows[0].Cells[2].Value,
 						grid.Rows[0].Cells[3].Value, grid.Rows[0].Cells[4].Value });
 			}
