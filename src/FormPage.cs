@@ -111,7 +111,7 @@ namespace PPLC_Designer
 			// 
 			// toolStrip1
 			// 
-			this.toolStrip1.Items.Add("Текст", null, delegate { Board.NewStatTextUnit(); });
+			this.toolStrip1.Items.Add("Текст", null, delegate { Board.NewStatTextUnit(); textBoxText.Focus(); });
 			this.toolStrip1.Items.Add("Текст по данным", null, delegate { Board.NewStrDataUnit(); });
 			this.toolStrip1.Items.Add("Число", null, delegate { Board.NewEditDataUnit(); });
 			this.toolStrip1.Items.Add("Тренд", null, delegate { Board.NewGraphUnit(); });

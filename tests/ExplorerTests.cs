@@ -78,9 +78,9 @@ namespace PPLC_Designer.Tests
 				Assert.Equal(2, vector.TableVector.Count);
 				Assert.Equal(2, vectorNode.Nodes.Count);
 
-				object second = vector.TableVector[1];
-				d.Click(vectorNode.Nodes[0], "Удалить Переход");
-				Assert.Same(second, Assert.Single(vector.TableVector));
+				object first = vector.TableVector[0];
+				d.Click(vectorNode.Nodes[1], "Удалить Переход");
+				Assert.Same(first, Assert.Single(vector.TableVector));
 
 				d.Click(vectorNode, "Удалить Вектор");
 				Assert.Empty(vector.TableVector);

@@ -73,7 +73,9 @@ namespace PPLC_Designer.Tests
 				Designer.Call(pick, "ctl_MouseMove", text.cObject, new MouseEventArgs(MouseButtons.Left, 0, 5 * board.CurPixelSize, 0, 0));
 				Assert.Equal(new Point(7, 3), text.cLocation);
 
-				page.SaveChanges();
+				// Saving applies the page's edits to the project first.
+				string file = Path.Combine(d.Dir, "e.pls");
+				d.Form.SaveProject(file);
 				T_User_Page project = d.Page(0);
 				TStrConst_Panel sc = (TStrConst_Panel)Assert.Single(project.Mas_StrConst);
 				Assert.Equal(new object[] { (byte)7, (byte)3, (byte)1, "Насос 1" }, new object[] { sc.X, sc.Y, sc.Font, sc.Text });
@@ -84,8 +86,6 @@ namespace PPLC_Designer.Tests
 				TGraph_Panel gp = (TGraph_Panel)Assert.Single(project.Mas_Graph);
 				Assert.Equal(new byte[] { 60, 20, 40, 30 }, new[] { gp.X, gp.Y, gp.Width, gp.Height });
 
-				string file = Path.Combine(d.Dir, "e.pls");
-				d.Form.SaveProject(file);
 				d.Form.OpenProject(file);
 				board = ((FormPage)d.Document("Страница 1")).Board;
 				Assert.Equal(new[] { "TStaticText{X=7,Y=3}", "TDinamicText{X=2,Y=20}", "TEditData{X=60,Y=3}", "TGraph{X=60,Y=20}" },

@@ -31,9 +31,10 @@ namespace PPLC_Designer.Page
 			if(show)
 			{
 				uc.Visible=true;
-				// Selected once the derived constructors have filled what the property window shows.
+				// Selected once the derived constructors have set the size and filled what the
+				// property window shows.
 				if(board.IsHandleCreated)
-					board.BeginInvoke(new MethodInvoker(uc.Wire));
+					board.BeginInvoke(new MethodInvoker(delegate{uc.SetOriginal();uc.Wire();}));
 				else
 					uc.Wire();
 			}
