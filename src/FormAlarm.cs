@@ -45,13 +45,15 @@ namespace PPLC_Designer {
             // Mono raises this event when the new row is entered, before the grid holds a row for
             // it; that row's alarm is then made by CellEndEdit.
             if (Alarm_List.AlarmList.Count < dataGridView1.Rows.Count - 1)
+            {
                 Alarm_List.AddAlarm(0, 0, 0, "");
+                SlExp.Modified();
+            }
             if (Alarm_List.AlarmList.Count == TAlarmList_View.MAX_LIGHT_CNT_ALARM)
                 dataGridView1.AllowUserToAddRows = false;
             if (dataGridView1.CurrentRow != null)
                 dataGridView1.CurrentRow.Cells[0].Value = dataGridView1.CurrentRow.Index + 1; // #
             label_AlarmCount.Text = Alarm_List.AlarmList.Count.ToString();
-            SlExp.Modified();
         }
 
         private void dataGridView1_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)

@@ -88,7 +88,10 @@ namespace PPLC_Designer {
             // Mono raises this event when the new row is entered, before the grid holds a row for
             // it; that row's entry is made by CellEndEdit.
             if (Password_List.PasswordList.Count < dataGridView1.Rows.Count - 1)
+            {
                 Password_List.PasswordList.Add(new Project_Body.TPasswords()); // Добавить "пустую" строку.
+                SlExp.Modified();
+            }
             dataGridView1.AllowUserToDeleteRows = true; // Разрешить удаление строки .
             //=== Запрет на добавление строки.
             if(Password_List.PasswordList.Count == MAX_COUNT_PASSWORD){
@@ -98,7 +101,6 @@ namespace PPLC_Designer {
             dataGridView1.CurrentRow.Cells[0].Value = dataGridView1.CurrentRow.Index + 1;
             //=== Вывод кол-ва введенных паролей.
             label_PassCount.Text = Password_List.PasswordList.Count.ToString();
-            SlExp.Modified();
         }
 
         private void dataGridView1_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)

@@ -83,7 +83,11 @@ namespace PPLC_Designer
 				SlExp.Show(dockPanel);
 			else
 			{
-				SlExp.Show(old.Pane, old);
+				// A closed project's explorer is hidden and has left its pane.
+				if (old.Pane == null)
+					SlExp.Show(m_propertyWindow.Pane, DockAlignment.Top, 0.5);
+				else
+					SlExp.Show(old.Pane, old);
 				old.Dispose();
 			}
 		}

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Windows.Forms;
 using Xunit;
 using PPLC_Designer.Project_Body;
 
@@ -14,8 +15,11 @@ namespace PPLC_Designer.Tests
 				Assert.NotNull(d.Document("Пароли"));
 				Assert.NotNull(d.Document("Аварии"));
 				Assert.NotNull(d.Document("Страница 1"));
+				ToolStripItem save = ((ToolStripMenuItem)d.Form.MainMenuStrip.Items[0]).DropDownItems[2];
+				Assert.False(save.Enabled);
 				d.Tree.SelectedNode = d.PagesNode;
 				d.SlExp.ToolStripMenuItemAdd_Pg_Click(null, null);
+				Assert.True(save.Enabled);
 				string file = Path.Combine(d.Dir, "p.pls");
 				Assert.True(d.Form.SaveProject(file));
 
@@ -24,6 +28,13 @@ namespace PPLC_Designer.Tests
 				Assert.Equal("Страница 2", d.PagesNode.Nodes[1].Text);
 				Assert.NotNull(d.Document("Страница 2"));
 				Assert.Equal("p.pls", d.Tree.Nodes[0].Text);
+
+				// Закрыть, then Создать: the documents close and a fresh explorer is docked again.
+				Designer.Call(d.Form, "menuClose_Click", null, null);
+				Assert.Empty(d.Form.dockPanel.Documents);
+				d.Form.NewProject();
+				Assert.NotNull(d.SlExp.Pane);
+				Assert.Equal(new[] { "Страница 1" }, d.Project.GetPagesNameArrayOK());
 			}
 		}
 	}
