@@ -56,19 +56,24 @@ namespace PPLC_Designer {
             label_AlarmCount.Text = Alarm_List.AlarmList.Count.ToString();
         }
 
-        private void dataGridView1_UserDeletingRow(object sender, DataGridViewRowCancelEventArgs e)
+        /// <summary>
+        /// A row deleted by the user takes its alarm along (Mono's Delete key raises no
+        /// UserDeletingRow); the new row, and Mono's copy of it while it is edited, have none.
+        /// </summary>
+        private void dataGridView1_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
         {
-            Alarm_List.AlarmList.RemoveAt(e.Row.Index);
+            int Rows = 0;
+            foreach (DataGridViewRow Row in dataGridView1.Rows)
+                if (!Row.IsNewRow) Rows++;
+            if (Alarm_List.AlarmList.Count <= Rows || e.RowIndex + e.RowCount > Alarm_List.AlarmList.Count)
+                return;
+            Alarm_List.AlarmList.RemoveRange(e.RowIndex, e.RowCount);
             dataGridView1.AllowUserToAddRows = true;
-            label_AlarmCount.Text = Alarm_List.AlarmList.Count.ToString();
-            SlExp.Modified();
-        }
-
-        private void dataGridView1_UserDeletedRow(object sender, DataGridViewRowEventArgs e)
-        {
             foreach (DataGridViewRow Row in dataGridView1.Rows)
                 if (!Row.IsNewRow)
                     Row.Cells[0].Value = Row.Index + 1; // #
+            label_AlarmCount.Text = Alarm_List.AlarmList.Count.ToString();
+            SlExp.Modified();
         }
 
         /// <summary>
@@ -129,8 +134,7 @@ namespace PPLC_Designer {
             ((DataGridViewTextBoxColumn)this.dataGridView1.Columns[4]).MaxInputLength = TAlarm.MAX_LIGHT_STR_ALARM;
             this.dataGridView1.Dock = DockStyle.Fill;
             this.dataGridView1.UserAddedRow += new DataGridViewRowEventHandler(this.dataGridView1_UserAddedRow);
-            this.dataGridView1.UserDeletingRow += new DataGridViewRowCancelEventHandler(this.dataGridView1_UserDeletingRow);
-            this.dataGridView1.UserDeletedRow += new DataGridViewRowEventHandler(this.dataGridView1_UserDeletedRow);
+            this.dataGridView1.RowsRemoved += new DataGridViewRowsRemovedEventHandler(this.dataGridView1_RowsRemoved);
             this.dataGridView1.CellEndEdit += new DataGridViewCellEventHandler(this.dataGridView1_CellEndEdit);
             // 
             // panel1

@@ -130,6 +130,25 @@ namespace PPLC_Designer {
             }
         }
 
+        /// <summary>
+        /// Mono's Delete key removes the row without UserDeletingRow: its entry is removed here.
+        /// The new row, and Mono's copy of it while it is edited, have none.
+        /// </summary>
+        private void dataGridView1_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
+        {
+            int Rows = 0;
+            foreach (DataGridViewRow Row in dataGridView1.Rows)
+                if (!Row.IsNewRow) Rows++;
+            if (Password_List.PasswordList.Count > Rows && e.RowIndex + e.RowCount <= Password_List.PasswordList.Count)
+            {
+                Password_List.PasswordList.RemoveRange(e.RowIndex, e.RowCount);
+                dataGridView1.AllowUserToAddRows = true;
+                label_PassCount.Text = Password_List.PasswordList.Count.ToString();
+                dataGridView1_UserDeletedRow(sender, null);
+                SlExp.Modified();
+            }
+        }
+
         private void dataGridView1_SelectionChanged(object sender, EventArgs e)
         {
         }
@@ -241,6 +260,7 @@ namespace PPLC_Designer {
             this.dataGridView1.UserAddedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.dataGridView1_UserAddedRow);
             this.dataGridView1.UserDeletingRow += new System.Windows.Forms.DataGridViewRowCancelEventHandler(this.dataGridView1_UserDeletingRow);
             this.dataGridView1.UserDeletedRow += new System.Windows.Forms.DataGridViewRowEventHandler(this.dataGridView1_UserDeletedRow);
+            this.dataGridView1.RowsRemoved += new System.Windows.Forms.DataGridViewRowsRemovedEventHandler(this.dataGridView1_RowsRemoved);
             this.dataGridView1.CellEndEdit += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellEndEdit);
             this.dataGridView1.SelectionChanged += new System.EventHandler(this.dataGridView1_SelectionChanged);
             this.dataGridView1.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dataGridView1_CellContentClick);

@@ -48,8 +48,10 @@ namespace PPLC_Designer.Tests
 				Assert.Equal(3, password.StopPage);
 				Assert.Same(d.Project.Passwords, form.Password_List);
 
+				// As the grid deletes a row: UserDeletingRow, then the row leaves.
 				grid.CurrentCell = grid.Rows[1].Cells[1];
 				Designer.Call(form, "dataGridView1_UserDeletingRow", grid, new DataGridViewRowCancelEventArgs(grid.Rows[1]));
+				grid.Rows.RemoveAt(1);
 				Assert.Equal(7, form.Password_List.PasswordList.Count);
 				Assert.Same(password, form.Password_List.PasswordList[1]);
 				Assert.True(grid.AllowUserToAddRows);
@@ -88,8 +90,8 @@ namespace PPLC_Designer.Tests
 				Assert.Equal(0, second.NomBit);
 				Assert.Equal("Текст длиннее восе", second.Text);
 
-				grid.CurrentCell = grid.Rows[1].Cells[1];
-				Designer.Call(form, "dataGridView1_UserDeletingRow", grid, new DataGridViewRowCancelEventArgs(grid.Rows[1]));
+				// Mono's Delete key just removes the row.
+				grid.Rows.RemoveAt(1);
 				TAlarm alarm = (TAlarm)Assert.Single(d.Project.Alarms.AlarmList);
 				Assert.Equal(2048u, alarm.Adres);
 				Assert.Equal(3, alarm.NomBit);
