@@ -1,7 +1,7 @@
 using System;
-using System.Text;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
+using PPLC_Designer.Page;
 using PPLC_Designer.Project_Body;
 
 namespace PPLC_Designer {
@@ -102,11 +102,7 @@ namespace PPLC_Designer {
             catch (Exception) { }
             Item.FallingEdge = Convert.ToByte(Row.Cells[3].Value);
             // The panel keeps MAX_LIGHT_STR_ALARM bytes of code page 1251.
-            string Text = Convert.ToString(Row.Cells[4].Value);
-            Encoding cp1251 = Encoding.GetEncoding(1251);
-            while (cp1251.GetByteCount(Text) > TAlarm.MAX_LIGHT_STR_ALARM)
-                Text = Text.Substring(0, Text.Length - 1);
-            Item.Text = Text;
+            Item.Text = TStaticText.Limit(Convert.ToString(Row.Cells[4].Value), TAlarm.MAX_LIGHT_STR_ALARM);
             ShowRow(Row, Item);
             SlExp.Modified();
         }

@@ -77,7 +77,7 @@ namespace PPLC_Designer.Page
 		/// </summary>
 		protected virtual int MaxText{get{return XmlBase.MAX_LIGHT_STRING_CONST;}}
 
-		protected static string Limit(string s,int max)
+		public static string Limit(string s,int max)
 		{
 			byte[] b=Cp1251.GetBytes(s??"");
 			return Cp1251.GetString(b,0,Math.Min(b.Length,max));
