@@ -49,8 +49,12 @@ namespace PPLC_Designer {
                 Alarm_List.AddAlarm(0, 0, 0, "");
                 SlExp.Modified();
             }
+            // As in FormPassword: Mono is still moving into the new row, which goes after that.
             if (Alarm_List.AlarmList.Count == TAlarmList_View.MAX_LIGHT_CNT_ALARM)
-                dataGridView1.AllowUserToAddRows = false;
+                BeginInvoke(new MethodInvoker(delegate {
+                    dataGridView1.CurrentCell = dataGridView1.Rows[TAlarmList_View.MAX_LIGHT_CNT_ALARM - 1].Cells[dataGridView1.CurrentCell.ColumnIndex];
+                    dataGridView1.AllowUserToAddRows = false;
+                }));
             if (dataGridView1.CurrentRow != null)
                 dataGridView1.CurrentRow.Cells[0].Value = dataGridView1.CurrentRow.Index + 1; // #
             label_AlarmCount.Text = Alarm_List.AlarmList.Count.ToString();

@@ -95,7 +95,12 @@ namespace PPLC_Designer {
             dataGridView1.AllowUserToDeleteRows = true; // Разрешить удаление строки .
             //=== Запрет на добавление строки.
             if(Password_List.PasswordList.Count == MAX_COUNT_PASSWORD){
-                dataGridView1.AllowUserToAddRows = false;
+                // Mono raises this event while it moves into the new row, which it still edits:
+                // the row goes once the move is done and the last entry is current again.
+                BeginInvoke(new MethodInvoker(delegate {
+                    dataGridView1.CurrentCell = dataGridView1.Rows[MAX_COUNT_PASSWORD - 1].Cells[dataGridView1.CurrentCell.ColumnIndex];
+                    dataGridView1.AllowUserToAddRows = false;
+                }));
             }
             //=== Номер новой строки.
             dataGridView1.CurrentRow.Cells[0].Value = dataGridView1.CurrentRow.Index + 1;
@@ -110,9 +115,8 @@ namespace PPLC_Designer {
             if(Password_List.PasswordList.Count == MIN_COUNT_PASSWORD){
                 dataGridView1.AllowUserToDeleteRows = false; // Запретить удаление строки.
             }
-            // Removal uses the current row index, which only matches the deleted row if the user
-            // deletes the selected row.
-            Password_List.PasswordList.RemoveAt(dataGridView1.CurrentRow.Index); // Найти запись в списке и удалить.
+            // The entry of the row being deleted goes, whichever row is current.
+            Password_List.PasswordList.RemoveAt(e.Row.Index); // Найти запись в списке и удалить.
             label_PassCount.Text = Password_List.PasswordList.Count.ToString(); // Вывод кол-ва введенных паролей.
             SlExp.Modified();
         }

@@ -115,7 +115,8 @@ namespace PPLC_Designer
 		public void OpenProject(string FileName)
 		{
 			NewExplorer();
-			SlExp.PrjOpen(FileName);
+			if (!SlExp.PrjOpen(FileName))
+				NewProject();
 		}
 
 		/// <summary>

@@ -126,8 +126,8 @@ namespace PPLC_Designer
 		}
 
 		/// <summary>
-		/// Always returns true, even when loading throws; callers cannot tell from the result
-		/// whether a project was opened.
+		/// Returns false when loading throws; the error goes to the output window and the caller
+		/// puts a new project in place of the partly loaded one.
 		/// </summary>
 		public bool PrjOpen(string filename)
 		{
@@ -159,6 +159,7 @@ namespace PPLC_Designer
 			catch (Exception ex)
 			{
 				m_outputWindow.OutputLine(ex.Message);
+				return false;
 			}
 			return true;
 		}
@@ -499,12 +500,17 @@ namespace PPLC_Designer
 
 		public void DeleteCurrentPage()
 		{
+			// The page is the selected one, the only page when the Страницы branch is selected, or
+			// the page of a selected key or vector.
+			TreeNode PageNode=treeViewExplor.SelectedNode;
+			if(PageNode.Level==1) PageNode=PageNode.FirstNode;
+			else if(PageNode.Level==3) PageNode=PageNode.Parent;
 			// The model entry is removed by the tree index first, then the open document is closed
 			// by the page's text, and only then is the node removed, because both earlier steps
-			// read SelectedNode.
-			ProjectXml.Pages.RemoveAt(treeViewExplor.SelectedNode.Index);
-			mainForm.CloseNamedDocument(treeViewExplor.SelectedNode.Text);
-			treeViewExplor.Nodes[0].Nodes[2].Nodes.Remove(treeViewExplor.SelectedNode);
+			// read the node.
+			ProjectXml.Pages.RemoveAt(PageNode.Index);
+			mainForm.CloseNamedDocument(PageNode.Text);
+			treeViewExplor.Nodes[0].Nodes[2].Nodes.Remove(PageNode);
 			Modified();
 		}
 

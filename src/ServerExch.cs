@@ -59,9 +59,9 @@ namespace PPLC_Designer
     {
       byte[] bSE = { Convert.ToByte(1) };
       byte[] bSC = {0};
-      // With no connection (remSim null) the write is skipped and success is still returned; the
-      // result is 1 on failure and 0 on success.
-      if ((remSim != null) && (!remSim.PlcWritePrоject(data, Len, Addr)))
+      // With no connection (remSim null) nothing is written and failure is returned; the result
+      // is 1 on failure and 0 on success.
+      if ((remSim == null) || (!remSim.PlcWritePrоject(data, Len, Addr)))
       {
         sResErrMess = "Не удалось записать программу в контроллер из-за нарушения связи.";
         return bSE;

@@ -121,7 +121,7 @@ namespace PPLC_Designer
 
             IntPtr ptr = Marshal.AllocHGlobal(len);
 
-            Marshal.StructureToPtr(obj, ptr, true);
+            Marshal.StructureToPtr(obj, ptr, false);
 
             Marshal.Copy(ptr, arr, 0, len);
 
@@ -153,8 +153,12 @@ namespace PPLC_Designer
             int nPages = 2;
             TPassword_View pass = new TPassword_View();
             TAlarmList_View alrmList = new TAlarmList_View();
-            T_User_Page[] Pages = new T_User_Page[1];
+            T_User_Page[] Pages = new T_User_Page[nPages];
+            for (int i = 0; i < nPages; i++)
+                Pages[i] = new T_User_Page();
 
+            // Closing the reader also closes the stream that ToArray opened.
+            xmlIn = new System.Xml.XmlTextReader(stream);
             xmlIn.Close();
 
             // The data section has a fixed capacity of 0x4000 bytes. If the content is larger,

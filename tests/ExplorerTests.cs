@@ -33,6 +33,17 @@ namespace PPLC_Designer.Tests
 				Assert.Equal(new[] { "Страница 1" }, d.Project.GetPagesNameArrayOK());
 				Assert.Single(d.PagesNode.Nodes);
 				Assert.Null(d.Document("Насосы"));
+
+				// From a key the key's page goes; from the branch its only page.
+				d.Click(d.PagesNode, "Добавить страницу");
+				d.Click(d.PagesNode.Nodes[1], "Добавить: Кнопка F1");
+				d.Click(d.PagesNode.Nodes[1].Nodes[0], "Удалить страницу");
+				Assert.Equal(new[] { "Страница 1" }, d.Project.GetPagesNameArrayOK());
+				Assert.Single(d.PagesNode.Nodes);
+				d.Click(d.PagesNode, "Удалить страницу");
+				Assert.Empty(d.Project.Pages);
+				Assert.Empty(d.PagesNode.Nodes);
+				Assert.Null(d.Document("Страница 1"));
 			}
 		}
 

@@ -72,6 +72,7 @@ namespace PPLC_Designer.Tests
 			write.Значение = 2.5f.ToString();
 			Assert.Equal(BitConverter.ToUInt32(BitConverter.GetBytes(2.5f), 0), write.LongParam2);
 			Assert.Equal(2.5f.ToString(), write.Значение);
+			Assert.Equal(new[] { "\"ff\"", "\"17\"" }, new[] { write.IToH(255, 16), write.IToH(15, 8) });
 
 			Password_Protection protection = new Password_Protection(grid);
 			protection.Номера_паролей = new[] { true, false, true, false, false, false, false, false };

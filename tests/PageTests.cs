@@ -1,7 +1,9 @@
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using PPLC_Designer.Page;
@@ -62,7 +64,9 @@ namespace PPLC_Designer.Tests
 				states.Текст_состояния = "Закрыт";
 				states.Код_состояния = 5;
 				board.SetPosition(new Point(60, 3));
-				((TEditData)board.NewEditDataUnit()).Адрес = "200";
+				TEditData number = (TEditData)board.NewEditDataUnit();
+				number.Адрес = "200";
+				number.Коэффициент = 1.5f;
 				board.SetPosition(new Point(60, 20));
 				board.NewGraphUnit();
 
@@ -73,9 +77,14 @@ namespace PPLC_Designer.Tests
 				Designer.Call(pick, "ctl_MouseMove", text.cObject, new MouseEventArgs(MouseButtons.Left, 0, 5 * board.CurPixelSize, 0, 0));
 				Assert.Equal(new Point(7, 3), text.cLocation);
 
-				// Saving applies the page's edits to the project first.
+				// Saving applies the page's edits to the project first. Saved where the decimal
+				// separator is a comma, the file holds a point; a file with a comma opens where it
+				// is a point.
+				CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("ru-RU");
 				string file = Path.Combine(d.Dir, "e.pls");
 				d.Form.SaveProject(file);
+				Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 				T_User_Page project = d.Page(0);
 				TStrConst_Panel sc = (TStrConst_Panel)Assert.Single(project.Mas_StrConst);
 				Assert.Equal(new object[] { (byte)7, (byte)3, (byte)1, "Насос 1" }, new object[] { sc.X, sc.Y, sc.Font, sc.Text });
@@ -86,6 +95,9 @@ namespace PPLC_Designer.Tests
 				TGraph_Panel gp = (TGraph_Panel)Assert.Single(project.Mas_Graph);
 				Assert.Equal(new byte[] { 60, 20, 40, 30 }, new[] { gp.X, gp.Y, gp.Width, gp.Height });
 
+				string saved = File.ReadAllText(file);
+				Assert.Contains("kofA=\"1.5\"", saved);
+				File.WriteAllText(file, saved.Replace("kofA=\"1.5\"", "kofA=\"1,5\""), Encoding.Unicode);
 				d.Form.OpenProject(file);
 				board = ((FormPage)d.Document("Страница 1")).Board;
 				Assert.Equal(new[] { "TStaticText{X=7,Y=3}", "TDinamicText{X=2,Y=20}", "TEditData{X=60,Y=3}", "TGraph{X=60,Y=20}" },
@@ -94,6 +106,24 @@ namespace PPLC_Designer.Tests
 				Assert.Equal(new[] { "Открыт", "Закрыт" }, states.Texts.Take(2));
 				Assert.Equal(new byte[] { 0, 5 }, states.Код_включения.Take(2));
 				Assert.Equal(new Size(40, 30), ((CBase)board.atcb[3]).cSize);
+				Assert.Equal(1.5f, ((TEditData)board.atcb[2]).Коэффициент);
+				Thread.CurrentThread.CurrentCulture = culture;
+
+				// The trend is widened by its left handle, in two moves: its right edge stays.
+				d.Document("Страница 1").Activate();
+				Application.DoEvents();
+				UControl trend = ((IBase)board.atcb[3]).cObject;
+				pick = Designer.Field(trend, "pb");
+				Designer.Call(pick, "ForceWire", trend);
+				Label handle = ((Label[])Designer.Field(pick, "lbl"))[7];
+				int left = trend.Left, right = trend.Right;
+				Designer.Call(pick, "lbl_MouseDown", handle, new MouseEventArgs(MouseButtons.Left, 1, 0, 0, 0));
+				foreach (int x in new[] { -10, -20 })
+				{
+					Cursor.Position = handle.PointToScreen(new Point(x, 0));
+					Designer.Call(pick, "lbl_MouseMove", handle, new MouseEventArgs(MouseButtons.Left, 0, x, 0, 0));
+				}
+				Assert.Equal(new[] { left - 20, right }, new[] { trend.Left, trend.Right });
 			}
 		}
 	}

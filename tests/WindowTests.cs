@@ -28,10 +28,21 @@ namespace PPLC_Designer.Tests
 			{
 				FormPassword form = (FormPassword)d.Document("Пароли");
 				DataGridView grid = (DataGridView)Designer.Field(form, "dataGridView1");
+				// Applying the edits on the grid's new row adds nothing.
+				grid.CurrentCell = grid.Rows[0].Cells[1];
+				form.SaveChanges();
+				Assert.Empty(form.Password_List.PasswordList);
 				for (int i = 0; i < 8; i++)
-					AddRow(form, grid);
+				{
+					grid.Rows[AddRow(form, grid)].Cells[1].Value = "1" + i;
+					form.SaveChanges();
+				}
+				// The new row goes once the grid is done with the eighth.
+				Application.DoEvents();
 				Assert.Equal(8, form.Password_List.PasswordList.Count);
 				Assert.False(grid.AllowUserToAddRows);
+				// All eight reach the image: a count byte and 16 bytes each.
+				Assert.Equal(1 + 8 * 16, BitConverter.ToUInt16(d.SlExp.ProjToArray(), 4 + 2 * (d.Project.Pages.Count + 1)));
 
 				DataGridViewRow row = grid.Rows[2];
 				row.Cells[1].Value = "1234";
@@ -48,11 +59,13 @@ namespace PPLC_Designer.Tests
 				Assert.Equal(3, password.StopPage);
 				Assert.Same(d.Project.Passwords, form.Password_List);
 
-				// As the grid deletes a row: UserDeletingRow, then the row leaves.
-				grid.CurrentCell = grid.Rows[1].Cells[1];
+				// As the grid deletes a row that is not the current one: UserDeletingRow, then the
+				// row leaves.
+				grid.CurrentCell = grid.Rows[0].Cells[1];
 				Designer.Call(form, "dataGridView1_UserDeletingRow", grid, new DataGridViewRowCancelEventArgs(grid.Rows[1]));
 				grid.Rows.RemoveAt(1);
 				Assert.Equal(7, form.Password_List.PasswordList.Count);
+				Assert.Equal("10", ((TPasswords)form.Password_List.PasswordList[0]).Password);
 				Assert.Same(password, form.Password_List.PasswordList[1]);
 				Assert.True(grid.AllowUserToAddRows);
 

@@ -244,6 +244,10 @@ namespace PPLC_Designer.Page
 		{ 
 			//Variables for the new size of the control's bounding box 
 			int l=m_control.Left,w=m_control.Width,t=m_control.Top,h=m_control.Height;
+			// Mono gives the moves of a hidden handle relative to other controls; the pointer is
+			// taken from the screen, relative to the handle as e is meant to be.
+			Point p=((Label)sender).PointToClient(Control.MousePosition);
+			e=new MouseEventArgs(e.Button,e.Clicks,p.X,p.Y,e.Delta);
 			if((((UControl) m_control).isSizable()) && (dragging))
 			{
 				switch (((Label)sender).TabIndex)
@@ -254,19 +258,19 @@ namespace PPLC_Designer.Page
 						// a left of at most 120.
 						l = startl + e.X < (startl + startw - MIN_SIZE) ? startl + e.X : (startl + startw - MIN_SIZE);
 						t = startt + e.Y < (startt + starth - MIN_SIZE) ? startt + e.Y : (startt + starth - MIN_SIZE);
-						w = startl + startw - m_control.Left;
-						h = startt + starth - m_control.Top;
+						w = startl + startw - l;
+						h = startt + starth - t;
 						break;
 					case 1:
 						t = startt + e.Y < (startt + starth - MIN_SIZE) ? startt + e.Y : (startt + starth - MIN_SIZE);
-						h = startt + starth - m_control.Top;
+						h = startt + starth - t;
 						break;
 					case 2:
 						// For right-side handles the width grows by the pointer offset, with a
 						// floor of MIN_SIZE.
 						w = startw + e.X > MIN_SIZE ? startw + e.X : MIN_SIZE;
 						t = startt + e.Y < (startt + starth - MIN_SIZE) ? startt + e.Y : (startt + starth - MIN_SIZE);
-						h = startt + starth - m_control.Top;
+						h = startt + starth - t;
 						break;
 					case 3:
 						w = startw + e.X > MIN_SIZE ? startw + e.X : MIN_SIZE;
@@ -280,12 +284,12 @@ namespace PPLC_Designer.Page
 						break;
 					case 6:
 						l = startl + e.X < (startl + startw - MIN_SIZE) ? startl + e.X : (startl + startw - MIN_SIZE);
-						w = startl + startw - m_control.Left;
+						w = startl + startw - l;
 						h = starth + e.Y > MIN_SIZE ? starth + e.Y : MIN_SIZE;
 						break;
 					case 7:
 						l = startl + e.X < (startl + startw - MIN_SIZE) ? startl + e.X : (startl + startw - MIN_SIZE);
-						w = startl + startw - m_control.Left;
+						w = startl + startw - l;
 						break;
 				}
 

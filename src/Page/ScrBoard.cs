@@ -123,15 +123,16 @@ namespace PPLC_Designer.Page
 							// each k tests the next row down.
 							if((c&1)==1)
 							{
-								// The +1 offset keeps the lit cell inside the grid line drawn at
-								// the cell's left and top edge.
-								e.Graphics.FillRectangle(B_curvorosPix,x*CurrentPixSize+1,(j*8+k)*CurrentPixSize+1,CurrentPixSize,CurrentPixSize);							
+								// The +1 offset and the size less one keep the lit cell inside the
+								// grid lines drawn at the cell's edges.
+								e.Graphics.FillRectangle(B_curvorosPix,x*CurrentPixSize+1,(j*8+k)*CurrentPixSize+1,CurrentPixSize-1,CurrentPixSize-1);							
 							}
 							c>>=1;
 						}
 					}
 				}
 			}
+			B_curvorosPix.Dispose();
 		}
 		private void ctl_MouseClick(object sender, MouseEventArgs e)
 		{

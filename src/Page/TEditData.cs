@@ -225,6 +225,8 @@ namespace PPLC_Designer.Page
 		{
 			set
 			{
+				// The placeholder shown for the field has 27 digits.
+				if(value>27) throw new ArgumentException("Неверный формат числового поля. Количество знаков больше 27.");
 				EditData.Width=value;
 				ShowText();
 			}

@@ -79,28 +79,31 @@ namespace PPLC_Designer.Page
         {
             String str;
             Boolean _err = false;
+            String sep = System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator;
+            // The bands are on the 0..100 scale, so the value is taken as a percent of the range.
+            double percent = (_phyval - _phymin) / (_phymax - _phymin) * 100;
 
             str = Math.Round(_phyval, _digits).ToString();
-            // Pads whole numbers with a decimal part, assuming a comma as the culture's decimal
-            // separator; "5" with 1 digit becomes "5,0".
-            if (str.IndexOf(",") < 0)
-                str += ",".PadRight((_digits + 1), '0');
+            // Pads whole numbers with a decimal part in the culture's decimal separator; "5" with
+            // 1 digit becomes "5,0" where the separator is a comma.
+            if (str.IndexOf(sep) < 0)
+                str += sep.PadRight((_digits + sep.Length), '0');
 
             // Below _apstate[1] or above _apstate[4] the value is flagged as an error; bands 2 and
             // 3 only change the mark.
-            if (_phyval < _apstate[1])
+            if (percent < _apstate[1])
             {
                 _err = true;
                 uc.Text = str + _text[0];
             }
-            else if (_phyval < _apstate[2])
+            else if (percent < _apstate[2])
                 uc.Text = str + _text[1];
-            else if (_phyval > _apstate[4])
+            else if (percent > _apstate[4])
             {
                 _err = true;
                 uc.Text = str + _text[4];
             }
-            else if (_phyval > _apstate[3])
+            else if (percent > _apstate[3])
             {
                 _err = false;
                 uc.Text = str + _text[3];
@@ -248,9 +251,9 @@ namespace PPLC_Designer.Page
             {
                 _appval = value;
                 ShiftAppvals();
-                // Raw input is clamped to AppMax before scaling. Example: raw 32768 with mul 100,
-                // div 65535 gives about 50.0.
-                apvals[0] = (Double)(Math.Min(_appval, _appmax) + _shift) * _mul / _div;
+                // Raw input is clamped to AppMax and taken from AppMin before scaling. Example: raw
+                // 32768 with mul 100, div 65535 gives about 50.0.
+                apvals[0] = (Double)(Math.Min(_appval, _appmax) - _appmin + _shift) * _mul / _div;
                 // Weighted average of the three newest samples, 1/4, 1/2, 1/4, to smooth jitter;
                 // it settles only after three writes.
                 _phyval = Math.Round((apvals[0] / 2 + apvals[1] + apvals[2] / 2) / 2, _digits);
@@ -287,7 +290,8 @@ namespace PPLC_Designer.Page
                 // left), so 0% sits there and 100% at 405 degrees (lower right).
                 scale_point[i] = 135f + (float)(_apstate[i] * 2.7);
                 if (i > 0)
-                    e.Graphics.DrawArc(new Pen(scalestate[i - 1], 5), width / 2 - w1, height / 2 - w2, 2 * w1, 2 * w2, scale_point[i - 1], scale_point[i] - scale_point[i - 1]);
+                    using (Pen pen = new Pen(scalestate[i - 1], 5))
+                        e.Graphics.DrawArc(pen, width / 2 - w1, height / 2 - w2, 2 * w1, 2 * w2, scale_point[i - 1], scale_point[i] - scale_point[i - 1]);
             }
 
             //рисование отметок шкалы
@@ -313,6 +317,7 @@ namespace PPLC_Designer.Page
                 itemval = otherval.ToString();
                 e.Graphics.DrawString(itemval, panel.Font, Brushes.Black, new Point((width / 2) + (int)((w1 - 8) * Math.Cos(scale_arc_point[i])), (height / 2) + (int)((w2 - 8) * Math.Sin(scale_arc_point[i]))), strFormat);
             }
+            strFormat.Dispose();
 
             //рисование стрелки
             double ang1 = (135.0 + (appval * 2.7)) * (Math.PI / 180);
@@ -331,6 +336,7 @@ namespace PPLC_Designer.Page
             gp.AddLine(p_arrow1, p_arrow2);
             gp.AddLine(p_arrow2, p_arrow3);
             g.FillPath(Brushes.Black, gp);
+            gp.Dispose();
         }
     }
 }

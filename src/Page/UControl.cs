@@ -249,14 +249,16 @@ namespace PPLC_Designer.Page
                         {
                             if ((b & 0x01) == 0x01)
                             {
-                                // The +1 keeps each filled dot inside the grid lines drawn above.
-                                e.Graphics.FillRectangle(si, ix * PS+1, (iy * 8 + iz) * PS+1, PS, PS);
+                                // The +1 and PS-1 keep each dot inside the grid lines drawn above.
+                                e.Graphics.FillRectangle(si, ix * PS+1, (iy * 8 + iz) * PS+1, PS-1, PS-1);
                             }
                             b = (byte)(b >> 1);
                         }
                     }
                 }
             }
+            sb.Dispose();
+            si.Dispose();
         }
 
         private void UControl_Click(object sender, System.EventArgs e)

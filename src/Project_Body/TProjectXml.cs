@@ -7,6 +7,7 @@ using System.Xml.Serialization;
 using System.ComponentModel;
 using PPLC_Designer.ProjectProperty;
 using System.Collections;
+using System.Globalization;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace PPLC_Designer.Project_Body
@@ -89,11 +90,11 @@ namespace PPLC_Designer.Project_Body
             // Addresses are stored as octal text, and the reader parses them with base 8. Both
             // sides must change together, or every saved project reads back wrong addresses.
             xmlOut.WriteAttributeString("Adres", Convert.ToString(Adres, 8));
-            // Floats are written in the current thread culture. A decimal comma written under one
-            // culture can fail to parse under another; the readers retry in en-US for this.
-            xmlOut.WriteAttributeString("Value", Value.ToString());  
-            xmlOut.WriteAttributeString("Min", Min.ToString());  
-            xmlOut.WriteAttributeString("Max", Max.ToString());  
+            // Floats are written with a decimal point in any culture; the readers also take the
+            // decimal comma of files saved under a decimal-comma culture.
+            xmlOut.WriteAttributeString("Value", Value.ToString(CultureInfo.InvariantCulture));  
+            xmlOut.WriteAttributeString("Min", Min.ToString(CultureInfo.InvariantCulture));  
+            xmlOut.WriteAttributeString("Max", Max.ToString(CultureInfo.InvariantCulture));  
             xmlOut.WriteAttributeString("SystemNum", SystemNum.ToString());
             xmlOut.WriteAttributeString("Tip", Tip.ToString());
             xmlOut.WriteAttributeString("Width", Width.ToString());
@@ -102,17 +103,17 @@ namespace PPLC_Designer.Project_Body
             xmlOut.WriteAttributeString("Y", Y.ToString());              
             xmlOut.WriteAttributeString("Font", Font.ToString());              
             xmlOut.WriteAttributeString("TabOrder", TabOrder.ToString());              
-            xmlOut.WriteAttributeString("kofA", kofA.ToString());
-            xmlOut.WriteAttributeString("kofC", kofC.ToString());
+            xmlOut.WriteAttributeString("kofA", kofA.ToString(CultureInfo.InvariantCulture));
+            xmlOut.WriteAttributeString("kofC", kofC.ToString(CultureInfo.InvariantCulture));
         }
         public TEditData_Panel(XmlTextReader xmlIn)
         {
             // A missing Adres attribute gives null, and Convert.ToUInt32(null, 8) returns 0. The
             // byte fields likewise read 0 when their attribute is absent.
             Adres = Convert.ToUInt32(xmlIn.GetAttribute("Adres"), 8);
-            Value = Convert.ToSingle(xmlIn.GetAttribute("Value"));
-            Min = Convert.ToSingle(xmlIn.GetAttribute("Min"));
-            Max = Convert.ToSingle(xmlIn.GetAttribute("Max"));
+            Value = SToF(xmlIn.GetAttribute("Value"));
+            Min = SToF(xmlIn.GetAttribute("Min"));
+            Max = SToF(xmlIn.GetAttribute("Max"));
             SystemNum = Convert.ToByte(xmlIn.GetAttribute("SystemNum"));
             Tip = Convert.ToByte(xmlIn.GetAttribute("Tip"));
             Width = Convert.ToByte(xmlIn.GetAttribute("Width"));
@@ -121,14 +122,14 @@ namespace PPLC_Designer.Project_Body
             Y = Convert.ToByte(xmlIn.GetAttribute("Y"));            
             Font = Convert.ToByte(xmlIn.GetAttribute("Font"));            
             TabOrder = Convert.ToByte(xmlIn.GetAttribute("TabOrder"));
-            // If parsing in the current culture throws, the thread culture is switched to en-US
+            // If parsing throws, the thread culture is switched to en-US
             // for good and the read is retried. Every later culture-dependent conversion on this
             // thread, in any code, then uses en-US. If the retry also fails, the exception leaves
             // the constructor.
             try
             {
-                kofA = Convert.ToSingle(xmlIn.GetAttribute("kofA"));
-                kofC = Convert.ToSingle(xmlIn.GetAttribute("kofC"));
+                kofA = SToF(xmlIn.GetAttribute("kofA"));
+                kofC = SToF(xmlIn.GetAttribute("kofC"));
             }
             catch(Exception)
             {
@@ -235,10 +236,10 @@ namespace PPLC_Designer.Project_Body
             xmlOut.WriteAttributeString("DataType", DataType.ToString()); 
             xmlOut.WriteAttributeString("MemStoryZone", MemStoryZone.ToString()); 
             xmlOut.WriteAttributeString("TabOrder", TabOrder.ToString()); 
-            xmlOut.WriteAttributeString("MaxScale", MaxScale.ToString());
+            xmlOut.WriteAttributeString("MaxScale", MaxScale.ToString(CultureInfo.InvariantCulture));
             xmlOut.WriteAttributeString("AxName", AxName.ToString());
-            xmlOut.WriteAttributeString("kofA", kofA.ToString());
-            xmlOut.WriteAttributeString("kofC", kofC.ToString());
+            xmlOut.WriteAttributeString("kofA", kofA.ToString(CultureInfo.InvariantCulture));
+            xmlOut.WriteAttributeString("kofC", kofC.ToString(CultureInfo.InvariantCulture));
         }
         public TGraph_Panel(XmlTextReader xmlIn)
         {
@@ -255,7 +256,7 @@ namespace PPLC_Designer.Project_Body
             // MaxScale already applies when kofA and kofC are read.
             try
             {
-                MaxScale = Convert.ToSingle(xmlIn.GetAttribute("MaxScale"));
+                MaxScale = SToF(xmlIn.GetAttribute("MaxScale"));
             }
             catch (Exception)
             {
@@ -265,8 +266,8 @@ namespace PPLC_Designer.Project_Body
             AxName = Convert.ToString(xmlIn.GetAttribute("AxName"));
             try
             {
-                kofA = Convert.ToSingle(xmlIn.GetAttribute("kofA"));
-                kofC = Convert.ToSingle(xmlIn.GetAttribute("kofC"));
+                kofA = SToF(xmlIn.GetAttribute("kofA"));
+                kofC = SToF(xmlIn.GetAttribute("kofC"));
             }
             catch (Exception)
             {

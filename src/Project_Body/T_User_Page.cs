@@ -136,12 +136,22 @@ namespace PPLC_Designer.Project_Body
     {
     string s="";
     if(Radix == 16)
-    s = "\""+ Convert.ToUInt32(Value.ToString(),16).ToString()+"\"";
+    s = "\""+ Convert.ToString(Value,16)+"\"";
     else if(Radix == 10)
     s = "\""+ Value.ToString() + "\"";
     else if(Radix == 8)
-    s = "\""+ Convert.ToUInt32(Value.ToString(),8).ToString()+"\"";
+    s = "\""+ Convert.ToString(Value,8)+"\"";
     return s;
+    }
+
+    /// <summary>
+    /// Reads a float that XmlToStreem writes with a decimal point. Files saved under a
+    /// decimal-comma culture hold a comma, so "1,5" and "1.5" both give 1.5; a missing attribute
+    /// gives 0.
+    /// </summary>
+    public static float SToF(string s)
+    {
+    return Convert.ToSingle(s == null ? null : s.Replace(',', '.'), System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public void xWSE(string s)
@@ -260,7 +270,7 @@ namespace PPLC_Designer.Project_Body
     /// </summary>
     public byte[] GetBytes()
         {
-        byte[] aPasswords = new byte[100];
+        byte[] aPasswords = new byte[16 * PasswordList.Count];
         int len = 0;
         foreach (TPasswords ps in PasswordList)
             {
@@ -832,7 +842,7 @@ namespace PPLC_Designer.Project_Body
     /// </summary>
     public byte[] GetBytes()
     {
-    byte[] aKey = new byte[200];//залить страницей
+    byte[] aKey = new byte[12 * Mas_Macros.Count];//залить страницей
     int len = 0;
     
     foreach (TParamMacros_Panel tm in Mas_Macros)
