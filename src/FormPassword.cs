@@ -73,6 +73,9 @@ namespace PPLC_Designer {
             }
             //=== Вывод кол-ва введенных паролей.
             label_PassCount.Text = Password_List.PasswordList.Count.ToString();
+            // Read passwords may be deleted, and no more added than allowed.
+            dataGridView1.AllowUserToAddRows = Password_List.PasswordList.Count < MAX_COUNT_PASSWORD;
+            dataGridView1.AllowUserToDeleteRows = Password_List.PasswordList.Count >= MIN_COUNT_PASSWORD;
 
         }
 

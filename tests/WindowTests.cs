@@ -73,6 +73,7 @@ namespace PPLC_Designer.Tests
 				d.Form.SaveProject(file);
 				d.Form.OpenProject(file);
 				grid = (DataGridView)Designer.Field(d.Document("Пароли"), "dataGridView1");
+				Assert.True(grid.AllowUserToDeleteRows);
 				Assert.Equal(new object[] { "1234", false, true, true, "1", "3" },
 					new[] { 1, 2, 3, 8, 9, 10 }.Select(c => grid.Rows[1].Cells[c].Value));
 			}
