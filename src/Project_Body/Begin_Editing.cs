@@ -13,7 +13,7 @@ namespace PPLC_Designer.Project_Body
 	{   
 		public Begin_Editing(PropertyGrid pg) : base(pg)
 		{
-			Makros = 7;
+			Makros = (byte)MacrosTypes.eBegin_Editing;
 		}
 		public Begin_Editing(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
 		{

@@ -9,7 +9,7 @@ namespace PPLC_Designer.Project_Body
 	/// </summary>
 	public class Call_Archiv : TParamMacros_Panel
 	{   
-		public Call_Archiv(PropertyGrid pg) : base(pg) { Makros = 13; }
+		public Call_Archiv(PropertyGrid pg) : base(pg) { Makros = (byte)MacrosTypes.eCall_Archiv; }
 
 		public Call_Archiv(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr) {}
 

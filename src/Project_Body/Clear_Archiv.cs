@@ -9,7 +9,7 @@ namespace PPLC_Designer.Project_Body
 	/// </summary>
 	public class Clear_Archiv : TParamMacros_Panel
 	{   
-		public Clear_Archiv(PropertyGrid pg) : base(pg) { Makros = 14; }
+		public Clear_Archiv(PropertyGrid pg) : base(pg) { Makros = (byte)MacrosTypes.eClear_Archiv; }
 
 		public Clear_Archiv(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr) {}
 

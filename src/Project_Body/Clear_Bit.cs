@@ -13,7 +13,7 @@ namespace PPLC_Designer.Project_Body
 	{   
 		public Clear_Bit(PropertyGrid pg) : base(pg)
 		{
-            Makros = 6;
+            Makros = (byte)MacrosTypes.eClear_Bit;
 		}
 		public Clear_Bit(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
 		{

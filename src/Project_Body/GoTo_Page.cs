@@ -17,7 +17,7 @@ namespace PPLC_Designer.Project_Body
 
 		public GoTo_Page(PropertyGrid pg, TProjectXml aProjectXml) : base(pg)
 		{
-			Makros = 12;
+			Makros = (byte)MacrosTypes.eGoTo_Page;
 		}
 		
 		public GoTo_Page(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)

@@ -12,7 +12,7 @@ namespace PPLC_Designer.Project_Body
 	{   
 		public LED_State(PropertyGrid pg) : base(pg)
 		{
-			Makros = 8;
+			Makros = (byte)MacrosTypes.eLED_State;
 		}
 		public LED_State(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
 		{

@@ -9,7 +9,7 @@ namespace PPLC_Designer.Project_Body
 	/// </summary>
 	public class Next_Page : TParamMacros_Panel 
 	{
-		public Next_Page(PropertyGrid pg) : base(pg) { Makros = 10; }
+		public Next_Page(PropertyGrid pg) : base(pg) { Makros = (byte)MacrosTypes.eNext_Page; }
 		public Next_Page(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr) { }
 
         [Category("Тип")]

@@ -9,7 +9,7 @@ namespace PPLC_Designer.Project_Body
 	/// </summary>
 	public class Open_Alarm : TParamMacros_Panel
 	{   
-		public Open_Alarm(PropertyGrid pg) : base(pg) { Makros=9; }
+		public Open_Alarm(PropertyGrid pg) : base(pg) { Makros = (byte)MacrosTypes.eOpen_Alarm; }
 		public Open_Alarm(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr) {}
 
         [Category("Тип")]

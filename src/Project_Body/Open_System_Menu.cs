@@ -11,7 +11,7 @@ namespace PPLC_Designer.Project_Body
 	{   
 		public Open_System_Menu(PropertyGrid pg) : base(pg)
 		{
-			Makros = 2;
+			Makros = (byte)MacrosTypes.eOpen_System_Menu;
 		}
 		public Open_System_Menu(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
 		{

@@ -9,7 +9,7 @@ namespace PPLC_Designer.Project_Body
 	/// </summary>
 	public class Password_Enter : TParamMacros_Panel
 	{   
-		public Password_Enter(PropertyGrid pg) : base(pg) { Makros=0; }
+		public Password_Enter(PropertyGrid pg) : base(pg) { Makros = (byte)MacrosTypes.ePassword_Enter; }
 		public Password_Enter(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr) {}
 
         [Category("Тип")]

@@ -13,7 +13,7 @@ namespace PPLC_Designer.Project_Body
 	{   
 		public Password_Protection(PropertyGrid pg) : base(pg)
 		{
-			Makros = 1;
+			Makros = (byte)MacrosTypes.ePassword_Protection;
 		}
 		public Password_Protection(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
 		{

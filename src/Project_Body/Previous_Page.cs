@@ -9,7 +9,7 @@ namespace PPLC_Designer.Project_Body
 		/// </summary>
 		public class Previous_Page : TParamMacros_Panel
 		{
-			public Previous_Page(PropertyGrid pg) : base(pg) { Makros = 11; }
+			public Previous_Page(PropertyGrid pg) : base(pg) { Makros = (byte)MacrosTypes.ePrevious_Page; }
 			public Previous_Page(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr) { }
 
             [Category("Тип")]

@@ -14,7 +14,7 @@ namespace PPLC_Designer.Project_Body
 	{   
 		public Set_Bit(PropertyGrid pg) : base(pg)
 		{
-			Makros = 5;
+			Makros = (byte)MacrosTypes.eSet_Bit;
 		}
 		public Set_Bit(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
 		{

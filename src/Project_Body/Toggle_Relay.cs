@@ -13,7 +13,7 @@ namespace PPLC_Designer.Project_Body
 	{   
 		public Toggle_Relay(PropertyGrid pg) : base(pg)
 		{
-			Makros = 4;
+			Makros = (byte)MacrosTypes.eToggle_Relay;
 		}
 		public Toggle_Relay(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
 		{

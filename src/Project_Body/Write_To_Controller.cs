@@ -14,7 +14,7 @@ namespace PPLC_Designer.Project_Body
 	{   
 		public Write_To_Controller(PropertyGrid pg) : base(pg)
 		{
-			Makros = 3;
+			Makros = (byte)MacrosTypes.eWrite_To_Controller;
 		}
 		public Write_To_Controller(XmlTextReader xmlIn,byte mKey,byte mMakros,PropertyGrid PgGr) : base(xmlIn,mKey,mMakros,PgGr)
 		{
