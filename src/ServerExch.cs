@@ -40,7 +40,7 @@ namespace PPLC_Designer
       }
       // Always connects by remote call to port 8989 on localhost, interface 0, using the COM port
       // and node from the options.
-      ConnectProc(true, "localhost", "8989", 0, COM_Num, Node);
+      ConnectProc(true, "localhost", regport, 0, COM_Num, Node);
     }
     //-------------------------------------------------------------------
     public bool Opened

@@ -496,7 +496,7 @@ namespace PPLC_Designer.Page
 						break;
 					case "TDinamicText":
 						// Записать туда запись для каждой непустой фразы !!
-						for(int j=0;j<8;j++)
+						for(int j=0;j<XmlBase.MAX_COUNT_STRING;j++)
 						{
 							if(j>=((TDinamicText)TU).Texts.Length) break;
 							if(((TDinamicText)TU).Texts[j]==null) continue;

@@ -895,9 +895,9 @@ namespace PPLC_Designer.Project_Body
             {
                 int Count = Convert.ToByte(xmlIn.GetAttribute("Count"));
                 // At most 32 alarms are loaded; any extra Alarm elements are not read here.
-                if (Count > 32) 
+                if (Count > TAlarmList_View.MAX_LIGHT_CNT_ALARM) 
                 {
-                    Count = 32;
+                    Count = TAlarmList_View.MAX_LIGHT_CNT_ALARM;
                 }
                 for (int i = 0; i < Count; i++)
                 {                    
