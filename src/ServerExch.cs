@@ -57,7 +57,7 @@ namespace PPLC_Designer
     //-------------------------------------------------------------------
     public byte[] Send(byte cmd, int Addr, int Len, byte[] data)
     {
-      byte[] bSE = { Convert.ToByte(1) };
+      byte[] bSE = {1};
       byte[] bSC = {0};
       // With no connection (remSim null) nothing is written and failure is returned; the result
       // is 1 on failure and 0 on success.

@@ -54,7 +54,7 @@ namespace PPLC_Designer.Page
 		[Category("Контроллер")]
 		public string Адрес
 		{
-			get{return Convert.ToString((long)Addres,8);}
+			get{return Convert.ToString(Addres,8);}
 			set{Addres=Convert.ToUInt32(value,8);}
 		}
 

@@ -115,7 +115,7 @@ namespace PPLC_Designer.Page
 			// The address is entered and shown as an octal string; a string with digits 8 or 9
 			// makes the conversion throw.
 			set{EditData.Adres=Convert.ToUInt32(value,8);}
-			get{return Convert.ToString((long)EditData.Adres,8);}
+			get{return Convert.ToString(EditData.Adres,8);}
 		}//задается как строка восмеричного числа, берут из настроек контроллера.
 		[Browsable(false)]
 		[Description("Значений в плавающем формате")]
@@ -172,8 +172,8 @@ namespace PPLC_Designer.Page
 					return DataType.Float;
 				else
 					if (EditData.SystemNum>=9)
-						return (DataType)((int)EditData.SystemNum-6);
-					else return (DataType)((int)EditData.SystemNum%3);           
+						return (DataType)(EditData.SystemNum-6);
+					else return (DataType)(EditData.SystemNum%3);           
 			}
 		}
 		

@@ -61,7 +61,7 @@ namespace PPLC_Designer.Page
             {
                 stop = false;
                 foreach (CBase b in pg.atcb)
-                    if (b.Внутренний_Тип == "TGraph" && ((TGraph)(object)b).Порядковый_номер == P_Number)
+                    if (b.Внутренний_Тип == "TGraph" && ((TGraph)b).Порядковый_номер == P_Number)
                     {
                         P_Number++;
                         stop = true;
@@ -134,7 +134,7 @@ namespace PPLC_Designer.Page
             {
                 // Address is shown and entered as octal text, e.g. "4000" is stored as 2048; text
                 // with digits 8 or 9 makes Convert throw.
-                return Convert.ToString((long)Graph.Adres, 8);
+                return Convert.ToString(Graph.Adres, 8);
             }
             set
             {

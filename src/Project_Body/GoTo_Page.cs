@@ -45,7 +45,7 @@ namespace PPLC_Designer.Project_Body
 			get
 			{
 				PageNames = PPLC_SolutionExplorer.ProjectXml.GetPagesNameArray();
-				ParamL = (byte)(PPLC_SolutionExplorer.ProjectXml.GetPageIndex(ID));
+				ParamL = PPLC_SolutionExplorer.ProjectXml.GetPageIndex(ID);
 				// 255 means no page has this ID. The last entry of the name list is then shown
 				// instead.
 				if(ParamL == 255)
@@ -64,8 +64,8 @@ namespace PPLC_Designer.Project_Body
 			{
 				PageNames = PPLC_SolutionExplorer.ProjectXml.GetPagesNameArray();
 				// The name is turned into an ID and then an index. ID is what keeps the choice.
-				ID = (PPLC_SolutionExplorer.ProjectXml.GetPageID(value));
-				ParamL = (byte)(PPLC_SolutionExplorer.ProjectXml.GetPageIndex(ID));
+				ID = PPLC_SolutionExplorer.ProjectXml.GetPageID(value);
+				ParamL = PPLC_SolutionExplorer.ProjectXml.GetPageIndex(ID);
 				if(ParamL == 255)
 				{
 					PPLC_SolutionExplorer.m_outputWindow.OutputLine("В переходе ссылка на удаленную страницу.\n");

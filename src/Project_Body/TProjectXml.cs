@@ -263,7 +263,7 @@ namespace PPLC_Designer.Project_Body
                 System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
                 MaxScale = Convert.ToSingle(xmlIn.GetAttribute("MaxScale"));
             }
-            AxName = Convert.ToString(xmlIn.GetAttribute("AxName"));
+            AxName = xmlIn.GetAttribute("AxName");
             try
             {
                 kofA = SToF(xmlIn.GetAttribute("kofA"));
