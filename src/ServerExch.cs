@@ -181,8 +181,7 @@ namespace PPLC_Designer
           sResErrMess = "Ошибка при установке связи";
           return;
         }
-        string sname = "???";
-        connectname = remSim.GetControllerType() + ":\n\r" + sname;
+        connectname = remSim.GetControllerType() + ":\n\r???";
         connected = true;
       }
       catch (Exception ex)

@@ -208,7 +208,6 @@ namespace PPLC_Designer.Page
 
         private void ctPicture_Paint(object sender, PaintEventArgs e)
         {
-            SolidBrush sb = new SolidBrush(ForeColor);
             Graphics g = e.Graphics;
             int PS = panel.CurPixelSize;
             // The control is resized from the model on every paint, so the bounds below always
@@ -257,7 +256,6 @@ namespace PPLC_Designer.Page
                     }
                 }
             }
-            sb.Dispose();
             si.Dispose();
         }
 

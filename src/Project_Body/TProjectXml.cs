@@ -669,14 +669,12 @@ namespace PPLC_Designer.Project_Body
         }
         public int GetPageID(string PageName)
         {
-            int Index = 0;
             foreach (T_User_Page_View UPV in Pages)
             {
                 if (PageName == UPV.Text)
                 {
                     return UPV.UID;
                 }
-                Index++;
             }
             return -1;
         }
@@ -756,13 +754,12 @@ namespace PPLC_Designer.Project_Body
         }
         public bool SaveProject(Stream stream)
         {
-            Encoding code = Encoding.Unicode;
             try
             {
                 int i = 0;
                 // The XML is written as UTF-16. The stream is closed in every case, even when
                 // writing throws; errors still reach the caller, so true only means success.
-                XmlTextWriter xmlOut = new XmlTextWriter(stream, code);
+                XmlTextWriter xmlOut = new XmlTextWriter(stream, Encoding.Unicode);
                 xmlO = xmlOut;
                 xmlOut.Formatting = Formatting.Indented;
                 xmlOut.WriteStartDocument();

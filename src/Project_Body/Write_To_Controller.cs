@@ -86,8 +86,6 @@ namespace PPLC_Designer.Project_Body
 							if(Тип_Данных == DataType.Float)
 							{
 								Single fValue = Convert.ToSingle(value);
-								byte[] buf = new byte[8];
-								Array.ConstrainedCopy(BitConverter.GetBytes(fValue), 0, buf, 0, 4);
 								// Stores the float's bit pattern, not a rounded integer.
 								LongParam2 = BitConverter.ToUInt32(BitConverter.GetBytes(fValue), 0);
 							}
