@@ -657,9 +657,9 @@ namespace PPLC_Designer
 				}
 				Modified();
 			}
-			catch(Exception guess)
+			catch(Exception ex)
 			{
-				m_outputWindow.OutputLine(guess.Message);
+				m_outputWindow.OutputLine(ex.Message);
 			}
 		}
 
@@ -708,9 +708,9 @@ namespace PPLC_Designer
 				treeViewExplor.SelectedNode=newVec;
 				vp.ShowProperty();
 			}
-			catch(Exception guess)
+			catch(Exception ex)
 			{
-				m_outputWindow.OutputLine(guess.Message);
+				m_outputWindow.OutputLine(ex.Message);
 			}
 		}
 
@@ -797,9 +797,9 @@ namespace PPLC_Designer
 				T_User_Page_View TPg= (T_User_Page_View)ProjectXml.Pages[PgIndex];
 				((XmlBase)TPg.User_Page.KeyList[Index]).ShowProperty();
 			}
-			catch(Exception guess)
+			catch(Exception ex)
 			{
-				m_outputWindow.OutputLine(guess.Message);
+				m_outputWindow.OutputLine(ex.Message);
 			}
 		}
 
@@ -911,9 +911,9 @@ namespace PPLC_Designer
 					}
 				}
 			}
-			catch(Exception guess)
+			catch(Exception ex)
 			{
-				m_outputWindow.OutputLine(guess.Message);
+				m_outputWindow.OutputLine(ex.Message);
 			}
 		}
 

@@ -107,7 +107,7 @@ namespace PPLC_Designer.Page
 				p3.X=p3.X+r;
 				p4.X=p4.X+r;
 			}
-			System.Drawing.SolidBrush B_curvorosPix=new SolidBrush(System.Drawing.Color.Lime);
+			System.Drawing.SolidBrush B_LitPix=new SolidBrush(System.Drawing.Color.Lime);
 			for(int x=0;x<128;x++)
 			{
 				for(int j=0;j<8;j++)
@@ -125,14 +125,14 @@ namespace PPLC_Designer.Page
 							{
 								// The +1 offset and the size less one keep the lit cell inside the
 								// grid lines drawn at the cell's edges.
-								e.Graphics.FillRectangle(B_curvorosPix,x*CurrentPixSize+1,(j*8+k)*CurrentPixSize+1,CurrentPixSize-1,CurrentPixSize-1);							
+								e.Graphics.FillRectangle(B_LitPix,x*CurrentPixSize+1,(j*8+k)*CurrentPixSize+1,CurrentPixSize-1,CurrentPixSize-1);							
 							}
 							c>>=1;
 						}
 					}
 				}
 			}
-			B_curvorosPix.Dispose();
+			B_LitPix.Dispose();
 		}
 		private void ctl_MouseClick(object sender, MouseEventArgs e)
 		{

@@ -218,25 +218,25 @@ namespace PPLC_Designer.Page
             Point p3 = new Point(0, 0);
             Point p4 = new Point(0, Height);
             SolidBrush si = new SolidBrush(ibase.cColor);
-            int ИH = Width / panel.CurPixelSize;
-            int ИV = Height / panel.CurPixelSize;
+            int cellsH = Width / panel.CurPixelSize;
+            int cellsV = Height / panel.CurPixelSize;
             // Draws one more line than cells so the last column and row are closed.
-            for (int i = 0; i <= ИH; i++)
+            for (int i = 0; i <= cellsH; i++)
             {
                 g.DrawLine(Pens.Black, p3, p4);
                 p3.X += PS;
                 p4.X += PS;
             }
-            for (int i = 0; i <= ИV; i++)
+            for (int i = 0; i <= cellsV; i++)
             {
                 g.DrawLine(Pens.Black, p1, p2);
                 p1.Y += PS;
                 p2.Y += PS;
             }
-            for (int ix = 0; ix < ИH; ix++)
+            for (int ix = 0; ix < cellsH; ix++)
             {
                 // Number of 8-dot bytes needed per column, e.g. 17 rows need (17-1)/8+1 = 3 bytes.
-                for (int iy = 0; iy < (ИV - 1) / 8 + 1; iy++)
+                for (int iy = 0; iy < (cellsV - 1) / 8 + 1; iy++)
                 {
                     // The cache is read as columns of 8 bytes, each byte holding 8 vertical dots
                     // with bit 0 on top; element heights past 64 cells would index into the next

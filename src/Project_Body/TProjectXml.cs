@@ -685,18 +685,18 @@ namespace PPLC_Designer.Project_Body
             int Index = 0;
             byte[] page;
 
-            byte[] Passwords_Bytes;
-            Passwords_Bytes = Passwords.GetBytes();
+            byte[] Section_Bytes;
+            Section_Bytes = Passwords.GetBytes();
             // Each section starts with a 2-byte length: only the low two bytes of the int are
             // copied. Passwords are followed by alarms, then the page count, then the pages.
-            Array.ConstrainedCopy(BitConverter.GetBytes(Passwords_Bytes.Length), 0, temp, 0, 2);
-            Array.ConstrainedCopy(Passwords_Bytes, 0, temp, 2, Passwords_Bytes.Length);
-            Index = Passwords_Bytes.Length + 2;
+            Array.ConstrainedCopy(BitConverter.GetBytes(Section_Bytes.Length), 0, temp, 0, 2);
+            Array.ConstrainedCopy(Section_Bytes, 0, temp, 2, Section_Bytes.Length);
+            Index = Section_Bytes.Length + 2;
 
-            Passwords_Bytes = Alarms.GetBytes();
-            Array.ConstrainedCopy(BitConverter.GetBytes(Passwords_Bytes.Length), 0, temp, Index, 2);
-            Array.Copy(Passwords_Bytes, 0, temp, Index+2, Passwords_Bytes.Length);
-            Index += Passwords_Bytes.Length + 2;
+            Section_Bytes = Alarms.GetBytes();
+            Array.ConstrainedCopy(BitConverter.GetBytes(Section_Bytes.Length), 0, temp, Index, 2);
+            Array.Copy(Section_Bytes, 0, temp, Index+2, Section_Bytes.Length);
+            Index += Section_Bytes.Length + 2;
 
             Array.ConstrainedCopy(BitConverter.GetBytes(Pages.Count), 0, temp, Index, 2);
             Index += 2;

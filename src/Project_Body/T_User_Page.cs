@@ -343,18 +343,18 @@ namespace PPLC_Designer.Project_Body
         /// </summary>
         public byte[] GetBytes()
             {
-            byte[] aPasswords = new byte[1000];
+            byte[] aRecords = new byte[1000];
             int len = 0;
             
             foreach (TAlarm al in AlarmList)
                 {
                 byte[] ba = al.GetBytes();
-                Array.ConstrainedCopy(ba, 0, aPasswords, len, ba.Length);
+                Array.ConstrainedCopy(ba, 0, aRecords, len, ba.Length);
                 len += ba.Length;
                 }
             byte[] aAlarm = new byte[len+1];
             aAlarm[0] = (byte)AlarmList.Count;
-            Array.ConstrainedCopy(aPasswords, 0, aAlarm, 1, len);
+            Array.ConstrainedCopy(aRecords, 0, aAlarm, 1, len);
             return aAlarm;
             }
         }
@@ -472,31 +472,31 @@ namespace PPLC_Designer.Project_Body
     /// </summary>
     public byte[] GetBytes()
     {
-    byte[] aPasswords = new byte[1800];//залить страницей
+    byte[] aSections = new byte[1800];//залить страницей
     int len = 0;
     
     foreach (TStrConst_Panel sc in Mas_StrConst)
         {
         byte[] bp = sc.GetBytes();
-        Array.ConstrainedCopy(bp, 0, aPasswords, len, bp.Length);
+        Array.ConstrainedCopy(bp, 0, aSections, len, bp.Length);
         len +=bp.Length;
         }
     foreach (TEditData_Panel ed in Mas_EditData)
         {
         byte[] bp = ed.GetBytes();
-        Array.ConstrainedCopy(bp, 0, aPasswords, len, bp.Length);
+        Array.ConstrainedCopy(bp, 0, aSections, len, bp.Length);
         len +=bp.Length;
         }
     foreach (TGraph_Panel ed in Mas_Graph)
         {
         byte[] bp = ed.GetBytes();
-        Array.ConstrainedCopy(bp, 0, aPasswords, len, bp.Length);
+        Array.ConstrainedCopy(bp, 0, aSections, len, bp.Length);
         len +=bp.Length;
         }
     foreach (TStrData_Panel Sd in Mas_StrData)
         {
         byte[] bp = Sd.GetBytes();
-        Array.ConstrainedCopy(bp, 0, aPasswords, len, bp.Length);
+        Array.ConstrainedCopy(bp, 0, aSections, len, bp.Length);
         len +=bp.Length;
         }
         // The header counts macros rather than keys. Each key contributes one 12-byte record per
@@ -506,26 +506,26 @@ namespace PPLC_Designer.Project_Body
         {
         byte[] bp = km.GetBytes();
         CntMac = CntMac + km.GetMacrCnt();
-        Array.ConstrainedCopy(bp, 0, aPasswords, len, bp.Length);
+        Array.ConstrainedCopy(bp, 0, aSections, len, bp.Length);
         len +=bp.Length;
         }
     {
     byte[] bp = VectorPage.GetBytes();
-    Array.ConstrainedCopy(bp, 0, aPasswords, len, bp.Length);
+    Array.ConstrainedCopy(bp, 0, aSections, len, bp.Length);
     len +=bp.Length;
     }
     // Header counts are truncated to a byte each.
-    byte[] aPass = new byte[len + 6];
-    aPass[0] = (byte)Mas_StrConst.Count; // кол-во строк
-    aPass[1] = (byte)Mas_EditData.Count; // кол-во Полей Редактирования
-    aPass[2] = (byte)Mas_Graph.Count; // кол-во Полей Графики
-    aPass[3] = (byte)Mas_StrData.Count; // кол-во Данных в строках
-    aPass[4] = (byte)CntMac; // кол-во Макросов
+    byte[] aPage = new byte[len + 6];
+    aPage[0] = (byte)Mas_StrConst.Count; // кол-во строк
+    aPage[1] = (byte)Mas_EditData.Count; // кол-во Полей Редактирования
+    aPage[2] = (byte)Mas_Graph.Count; // кол-во Полей Графики
+    aPage[3] = (byte)Mas_StrData.Count; // кол-во Данных в строках
+    aPage[4] = (byte)CntMac; // кол-во Макросов
     // The vector count is the number of table entries, while the vector bytes come from
     // VectorPage.GetBytes.
-    aPass[5] = (byte)VectorPage.TableVector.Count; // кол-во Векторов
-    Array.ConstrainedCopy(aPasswords, 0, aPass, 6, len);
-    return aPass;        
+    aPage[5] = (byte)VectorPage.TableVector.Count; // кол-во Векторов
+    Array.ConstrainedCopy(aSections, 0, aPage, 6, len);
+    return aPage;        
     }
 
     /*********************************** XmlToStreem *********************************/
@@ -855,9 +855,9 @@ namespace PPLC_Designer.Project_Body
         len +=bp.Length;
         }
 
-    byte[] aPass = new byte[len];
-    Array.ConstrainedCopy(aKey, 0, aPass, 0, len);
-    return aPass;        
+    byte[] aMacros = new byte[len];
+    Array.ConstrainedCopy(aKey, 0, aMacros, 0, len);
+    return aMacros;        
     }
 
     public void XmlToStreem(XmlTextWriter xmlOut) 
