@@ -548,8 +548,8 @@ namespace PPLC_Designer
 			// and duplicate names.
 			if(aLabel=="")
 				return true;
-			TreeNode newNode=treeViewExplor.Nodes[0].Nodes[2];
-			foreach(TreeNode nd in newNode.Nodes)
+			TreeNode PagesNode=treeViewExplor.Nodes[0].Nodes[2];
+			foreach(TreeNode nd in PagesNode.Nodes)
 				if(nd.Text==aLabel) return true;
 			return false;
 		}
