@@ -5,7 +5,7 @@ using PPLC_Designer.Project_Body;
 namespace PPLC_Designer.Tests
 {
 	/// <summary>
-	/// The jobs of the project explorer, through its own tree and context menu.
+	/// What the project explorer does, through its own tree and context menu.
 	/// </summary>
 	public class ExplorerTests
 	{
